@@ -1,4 +1,5 @@
 using DetectorManager.Model;
+using RATCommunication.Device;
 using RATCommunication.Schemes.AR5_1;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,11 @@
+using DetectorManager.Model;
+
+namespace DetectorManager.ViewModel
+{
+    /// <summary>
+    /// Created by MainWindowViewModel; no page uses it yet.
+    /// </summary>
+    public class ApplicationConfigurationViewModel : ObservableObject
+    {
+    }
+}
