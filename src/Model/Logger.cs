@@ -53,7 +53,7 @@ namespace DetectorManager.Model
             string dir = "RATManager";
             // The date is read once here, so a process running past midnight keeps writing to the
             // file named for the day it started.
-            string file = "Log_" + DateTime.Now.ToShortDateString() + ".txt";
+            string file = "Log_" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
 
             var basePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), dir);
             var path = Path.Combine(basePath, file);

@@ -107,9 +107,10 @@ namespace DetectorManager.ViewModel
                 }
 
                 // Each early return with a success message leaves channels above the count unread
-                // and unchanged.
+                // and unchanged, and shows the thresholds of all four.
                 if (deviceInformationResult.ChannelCount < 2)
                 {
+                    ChangeAlarmsTypesToString();
                     BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
                     return;
                 }
@@ -124,6 +125,7 @@ namespace DetectorManager.ViewModel
 
                 if (deviceInformationResult.ChannelCount < 3)
                 {
+                    ChangeAlarmsTypesToString();
                     BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
                     return;
                 }
@@ -140,6 +142,7 @@ namespace DetectorManager.ViewModel
 
                 if (deviceInformationResult.ChannelCount < 4)
                 {
+                    ChangeAlarmsTypesToString();
                     BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
                     return;
                 }
@@ -152,8 +155,8 @@ namespace DetectorManager.ViewModel
                     BusyIndicator.StatusMessage = "Pobieranie konfiguracji nie powiodło się, sprawdź ustawienia połączenia.";
                     return;
                 }
-                // Values are turned into display strings only after all four channels have been
-                // read, so a device with fewer than four channels skips this step.
+                // Values are turned into display strings only after every channel the device has
+                // been read.
                 ChangeAlarmsTypesToString();
                 BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
                 return;

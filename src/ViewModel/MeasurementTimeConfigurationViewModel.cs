@@ -191,13 +191,10 @@ namespace DetectorManager.ViewModel
 
                 var configurationRetrieved = await App.CommunicationProvider.DownloadConfiguration(deviceInformation);
 
-                if (configurationRetrieved)
-                {
-                    BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
-                }
-                else
+                if (!configurationRetrieved)
                 {
                     BusyIndicator.StatusMessage = "Pobieranie konfiguracji nie powiodło się, sprawdź ustawienia połączenia.";
+                    return;
                 }
 
                 // Other must be selected before the schedule is assigned: selecting any other
@@ -205,8 +202,7 @@ namespace DetectorManager.ViewModel
                 SelectedMeasurementTimeOption = MeasurementTimeOption.Other;
                 MeasurementSchedule = deviceInformation.MeasurementSchedule;
 
-                // Clears the success or failure text set above, so neither message stays visible.
-                BusyIndicator.StatusMessage = string.Empty;
+                BusyIndicator.StatusMessage = "Konfiguracja została pobrana pomyślnie.";
             }
             catch (Exception)
             {
@@ -268,8 +264,6 @@ namespace DetectorManager.ViewModel
                 {
                     BusyIndicator.StatusMessage = "Przesyłanie konfiguracji nie powiodło się, sprawdź ustawienia połączenia.";
                 }
-
-                BusyIndicator.StatusMessage = string.Empty;
             }
             catch (Exception)
             {

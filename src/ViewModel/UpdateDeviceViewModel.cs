@@ -106,9 +106,7 @@ namespace DetectorManager.ViewModel
                 return;
             }
             Logger.Instance.LogInformation("AvailableFirmware: " + App.CurrentFirmware.ToString() + " DetectorFirmware: " + _deviceStatus.FirmwareVersion.ToString());
-            // Only a strictly newer device firmware counts as up to date, so an equal version is
-            // flashed again.
-            if (_deviceStatus.FirmwareVersion > App.CurrentFirmware)
+            if (_deviceStatus.FirmwareVersion >= App.CurrentFirmware)
             {
                 BusyIndicator.StatusMessage = "Oprogramowanie jest aktualne.";
                 BusyIndicator.IsBusy = false;
