@@ -102,5 +102,317 @@ namespace DetectorManager.Properties {
                 this["ApnAddress"] = value;
             }
         }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("Every15Minutes")]
+        public global::DetectorManager.ViewModel.MeasurementTimeOption MeasurementTimeOption {
+            get {
+                return ((global::DetectorManager.ViewModel.MeasurementTimeOption)(this["MeasurementTimeOption"]));
+            }
+            set {
+                this["MeasurementTimeOption"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("<base64Binary>////////////////</base64Binary>")]
+        public byte[] MeasurementSchedule {
+            get {
+                return ((byte[])(this["MeasurementSchedule"]));
+            }
+            set {
+                this["MeasurementSchedule"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Channel1IsEnabled {
+            get {
+                return ((bool)(this["Channel1IsEnabled"]));
+            }
+            set {
+                this["Channel1IsEnabled"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel1ResistanceConfig {
+            get {
+                return ((byte)(this["Channel1ResistanceConfig"]));
+            }
+            set {
+                this["Channel1ResistanceConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel1VoltageConfig {
+            get {
+                return ((byte)(this["Channel1VoltageConfig"]));
+            }
+            set {
+                this["Channel1VoltageConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel1TopR1Limit {
+            get {
+                return ((float)(this["Channel1TopR1Limit"]));
+            }
+            set {
+                this["Channel1TopR1Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel1TopR2Limit {
+            get {
+                return ((float)(this["Channel1TopR2Limit"]));
+            }
+            set {
+                this["Channel1TopR2Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel1TopRcLimit {
+            get {
+                return ((float)(this["Channel1TopRcLimit"]));
+            }
+            set {
+                this["Channel1TopRcLimit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Channel2IsEnabled {
+            get {
+                return ((bool)(this["Channel2IsEnabled"]));
+            }
+            set {
+                this["Channel2IsEnabled"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel2ResistanceConfig {
+            get {
+                return ((byte)(this["Channel2ResistanceConfig"]));
+            }
+            set {
+                this["Channel2ResistanceConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel2VoltageConfig {
+            get {
+                return ((byte)(this["Channel2VoltageConfig"]));
+            }
+            set {
+                this["Channel2VoltageConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel2TopR1Limit {
+            get {
+                return ((float)(this["Channel2TopR1Limit"]));
+            }
+            set {
+                this["Channel2TopR1Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel2TopR2Limit {
+            get {
+                return ((float)(this["Channel2TopR2Limit"]));
+            }
+            set {
+                this["Channel2TopR2Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel2TopRcLimit {
+            get {
+                return ((float)(this["Channel2TopRcLimit"]));
+            }
+            set {
+                this["Channel2TopRcLimit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Channel3IsEnabled {
+            get {
+                return ((bool)(this["Channel3IsEnabled"]));
+            }
+            set {
+                this["Channel3IsEnabled"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel3ResistanceConfig {
+            get {
+                return ((byte)(this["Channel3ResistanceConfig"]));
+            }
+            set {
+                this["Channel3ResistanceConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel3VoltageConfig {
+            get {
+                return ((byte)(this["Channel3VoltageConfig"]));
+            }
+            set {
+                this["Channel3VoltageConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel3TopR1Limit {
+            get {
+                return ((float)(this["Channel3TopR1Limit"]));
+            }
+            set {
+                this["Channel3TopR1Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel3TopR2Limit {
+            get {
+                return ((float)(this["Channel3TopR2Limit"]));
+            }
+            set {
+                this["Channel3TopR2Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel3TopRcLimit {
+            get {
+                return ((float)(this["Channel3TopRcLimit"]));
+            }
+            set {
+                this["Channel3TopRcLimit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool Channel4IsEnabled {
+            get {
+                return ((bool)(this["Channel4IsEnabled"]));
+            }
+            set {
+                this["Channel4IsEnabled"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel4ResistanceConfig {
+            get {
+                return ((byte)(this["Channel4ResistanceConfig"]));
+            }
+            set {
+                this["Channel4ResistanceConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public byte Channel4VoltageConfig {
+            get {
+                return ((byte)(this["Channel4VoltageConfig"]));
+            }
+            set {
+                this["Channel4VoltageConfig"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel4TopR1Limit {
+            get {
+                return ((float)(this["Channel4TopR1Limit"]));
+            }
+            set {
+                this["Channel4TopR1Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel4TopR2Limit {
+            get {
+                return ((float)(this["Channel4TopR2Limit"]));
+            }
+            set {
+                this["Channel4TopR2Limit"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        public float Channel4TopRcLimit {
+            get {
+                return ((float)(this["Channel4TopRcLimit"]));
+            }
+            set {
+                this["Channel4TopRcLimit"] = value;
+            }
+        }
     }
 }

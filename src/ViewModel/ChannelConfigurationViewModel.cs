@@ -285,13 +285,55 @@ namespace DetectorManager.ViewModel
 
 
         public RelayCommand LoadDefualtSettingsCommand { get; private set; }
+        /// <summary>
+        /// Each channel's values are stored under settings named after its number, for example
+        /// Channel1TopR1Limit; thresholds and units are then shown as after a download.
+        /// </summary>
         private async void LoadDefualtSettings(object parameter)
         {
+            var settings = Properties.Settings.Default;
+            foreach (var channel in new[] { Channel1Configuration, Channel2Configuration, Channel3Configuration, Channel4Configuration })
+            {
+                var name = "Channel" + channel.ChannelNumber;
+                channel.IsEnabled = (bool)settings[name + "IsEnabled"];
+                channel.ResistanceConfig = (byte)settings[name + "ResistanceConfig"];
+                channel.VoltageConfig = (byte)settings[name + "VoltageConfig"];
+                channel.TopR1Limit = (float)settings[name + "TopR1Limit"];
+                channel.TopR2Limit = (float)settings[name + "TopR2Limit"];
+                channel.TopRcLimit = (float)settings[name + "TopRcLimit"];
+            }
+            ChangeAlarmsTypesToString();
+            BusyIndicator.StatusMessage = "Wczytano ustawienia domyślne.";
         }
 
         public RelayCommand SaveAsDefualtSettingsCommand { get; private set; }
+        /// <summary>
+        /// The thresholds are turned into the limits sent to the device first, so text that is
+        /// not a number ends in the catch and nothing is saved.
+        /// </summary>
         private async void SaveAsDefualtSettings(object parameter)
         {
+            try
+            {
+                ChangeAlarmsTypesToFloat();
+                var settings = Properties.Settings.Default;
+                foreach (var channel in new[] { Channel1Configuration, Channel2Configuration, Channel3Configuration, Channel4Configuration })
+                {
+                    var name = "Channel" + channel.ChannelNumber;
+                    settings[name + "IsEnabled"] = channel.IsEnabled;
+                    settings[name + "ResistanceConfig"] = channel.ResistanceConfig;
+                    settings[name + "VoltageConfig"] = channel.VoltageConfig;
+                    settings[name + "TopR1Limit"] = channel.TopR1Limit;
+                    settings[name + "TopR2Limit"] = channel.TopR2Limit;
+                    settings[name + "TopRcLimit"] = channel.TopRcLimit;
+                }
+                settings.Save();
+                BusyIndicator.StatusMessage = "Ustawienia zostały zapisane jako domyślne.";
+            }
+            catch (Exception)
+            {
+                BusyIndicator.StatusMessage = "Wystąpił problem podczas zapisywania ustawień, sprawdź wprowadzone wartości.";
+            }
         }
 
         /// <summary>
@@ -442,10 +484,14 @@ namespace DetectorManager.ViewModel
 
         /// <summary>
         /// Passes the float through a string and a double so the display text follows the double
-        /// format of the current culture.
+        /// format of the current culture. The units go back to Ω first, as the text is in Ω and
+        /// MΩ would cap it at 200.
         /// </summary>
         private void AssignFloatToString(ChannelConfiguration channel)
         {
+            channel.IntesityAlarmR1SelectedIndex = 0;
+            channel.IntesityAlarmR2SelectedIndex = 0;
+            channel.IntesityAlarmRcSelectedIndex = 0;
             channel.AlarmR1 = double.Parse(channel.TopR1Limit.ToString(), System.Globalization.NumberStyles.Float).ToString();
             channel.AlarmR2 = double.Parse(channel.TopR2Limit.ToString(), System.Globalization.NumberStyles.Float).ToString();
             channel.AlarmRc = double.Parse(channel.TopRcLimit.ToString(), System.Globalization.NumberStyles.Float).ToString();

@@ -19,13 +19,7 @@ namespace DetectorManager.ViewModel
             // schedule) stay at the defaults of a new DeviceInformation until a download fills
             // them.
             _deviceInformation = new DeviceInformation();
-            _deviceInformation.ServerAddress = Properties.Settings.Default.ServerAddress;
-            _deviceInformation.SimPinCode = Properties.Settings.Default.SimPinCode;
-            _deviceInformation.ServerPhoneNumber = Properties.Settings.Default.ServerPhoneNumber;
-            _deviceInformation.CommunicationMode = Properties.Settings.Default.CommunicationMode;
-            _deviceInformation.ResultsManagmentStrategy = Properties.Settings.Default.ResultsManagmentStrategy;
-            _deviceInformation.LEDSignalisationStrategy = Properties.Settings.Default.LEDSignalisationStrategy;
-            _deviceInformation.ApnAddress = Properties.Settings.Default.ApnAddress;
+            ReadSettings();
 
             DownloadConfigurationCommand = new RelayCommand(DownloadConfiguration);
             UploadConfigurationCommand = new RelayCommand(UploadConfiguration);
@@ -178,14 +172,7 @@ namespace DetectorManager.ViewModel
                     BusyIndicator.StatusMessage = "Konfiguracja została przesłana pomyślnie.";
                     // Settings are saved only after the device confirms the upload, so the stored
                     // values match what the device last accepted.
-                    Properties.Settings.Default.ServerAddress = DeviceInformation.ServerAddress;
-                    Properties.Settings.Default.ServerPhoneNumber = DeviceInformation.ServerPhoneNumber;
-                    Properties.Settings.Default.SimPinCode = DeviceInformation.SimPinCode;
-                    Properties.Settings.Default.CommunicationMode = DeviceInformation.CommunicationMode;
-                    Properties.Settings.Default.ResultsManagmentStrategy = DeviceInformation.ResultsManagmentStrategy;
-                    Properties.Settings.Default.LEDSignalisationStrategy = DeviceInformation.LEDSignalisationStrategy;
-                    Properties.Settings.Default.ApnAddress = DeviceInformation.ApnAddress;
-                    Properties.Settings.Default.Save();
+                    WriteSettings();
                     return;
                 }
 
@@ -205,12 +192,46 @@ namespace DetectorManager.ViewModel
 
         private async void LoadDefualtSettings(object parameter)
         {
+            ReadSettings();
+            BusyIndicator.StatusMessage = "Wczytano ustawienia domyślne.";
         }
 
         public RelayCommand SaveAsDefualtSettingsCommand { get; private set; }
 
         private async void SaveAsDefualtSettings(object parameter)
         {
+            try
+            {
+                WriteSettings();
+                BusyIndicator.StatusMessage = "Ustawienia zostały zapisane jako domyślne.";
+            }
+            catch (Exception)
+            {
+                BusyIndicator.StatusMessage = "Wystąpił problem podczas zapisywania ustawień, spróbuj jeszcze raz.";
+            }
+        }
+
+        private void ReadSettings()
+        {
+            DeviceInformation.ServerAddress = Properties.Settings.Default.ServerAddress;
+            DeviceInformation.SimPinCode = Properties.Settings.Default.SimPinCode;
+            DeviceInformation.ServerPhoneNumber = Properties.Settings.Default.ServerPhoneNumber;
+            DeviceInformation.CommunicationMode = Properties.Settings.Default.CommunicationMode;
+            DeviceInformation.ResultsManagmentStrategy = Properties.Settings.Default.ResultsManagmentStrategy;
+            DeviceInformation.LEDSignalisationStrategy = Properties.Settings.Default.LEDSignalisationStrategy;
+            DeviceInformation.ApnAddress = Properties.Settings.Default.ApnAddress;
+        }
+
+        private void WriteSettings()
+        {
+            Properties.Settings.Default.ServerAddress = DeviceInformation.ServerAddress;
+            Properties.Settings.Default.ServerPhoneNumber = DeviceInformation.ServerPhoneNumber;
+            Properties.Settings.Default.SimPinCode = DeviceInformation.SimPinCode;
+            Properties.Settings.Default.CommunicationMode = DeviceInformation.CommunicationMode;
+            Properties.Settings.Default.ResultsManagmentStrategy = DeviceInformation.ResultsManagmentStrategy;
+            Properties.Settings.Default.LEDSignalisationStrategy = DeviceInformation.LEDSignalisationStrategy;
+            Properties.Settings.Default.ApnAddress = DeviceInformation.ApnAddress;
+            Properties.Settings.Default.Save();
         }
     }
 }

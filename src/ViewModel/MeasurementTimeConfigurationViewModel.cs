@@ -277,14 +277,32 @@ namespace DetectorManager.ViewModel
 
         public RelayCommand LoadDefualtSettingsCommand { get; private set; }
 
+        /// <summary>
+        /// The option is set first, since setting it rebuilds the schedule; the saved schedule
+        /// then replaces it, which keeps the one saved with Other.
+        /// </summary>
         private async void LoadDefualtSettings(object parameter)
         {
+            SelectedMeasurementTimeOption = Properties.Settings.Default.MeasurementTimeOption;
+            MeasurementSchedule = Properties.Settings.Default.MeasurementSchedule;
+            BusyIndicator.StatusMessage = "Wczytano ustawienia domyślne.";
         }
 
         public RelayCommand SaveAsDefualtSettingsCommand { get; private set; }
 
         private async void SaveAsDefualtSettings(object parameter)
         {
+            try
+            {
+                Properties.Settings.Default.MeasurementTimeOption = SelectedMeasurementTimeOption;
+                Properties.Settings.Default.MeasurementSchedule = MeasurementSchedule;
+                Properties.Settings.Default.Save();
+                BusyIndicator.StatusMessage = "Ustawienia zostały zapisane jako domyślne.";
+            }
+            catch (Exception)
+            {
+                BusyIndicator.StatusMessage = "Wystąpił problem podczas zapisywania ustawień, spróbuj jeszcze raz.";
+            }
         }
     }
 }

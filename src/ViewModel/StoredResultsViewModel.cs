@@ -1,10 +1,13 @@
 using DetectorManager.Model;
+using Microsoft.Win32;
 using RATCommunication.Device;
 using RATCommunication.Schemes.AR5_1;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Text;
 
 namespace DetectorManager.ViewModel
 {
@@ -269,8 +272,47 @@ namespace DetectorManager.ViewModel
 
         public RelayCommand ExportMeasurementStorageDataCommand { get; private set; }
 
+        /// <summary>
+        /// Writes one line a downloaded record to the CSV file the user picks: the channel
+        /// numbered from 1, the date and the readings as they are shown. A cancelled dialog
+        /// changes nothing.
+        /// </summary>
         public async void ExportMeasurementDataStorage(object parameter)
         {
+            var dialog = new SaveFileDialog { Filter = "Pliki CSV (*.csv)|*.csv", FileName = "Wyniki.csv" };
+
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+
+            try
+            {
+                var lines = new List<string>();
+                foreach (var channelData in ChannelStorageData.Values)
+                {
+                    foreach (var data in channelData)
+                    {
+                        lines.Add(string.Join(";", data.ChannelNumber + 1, data.MeasurementDate,
+                            ResultValidation.CoerceVoltage(data.ContinuityVoltage),
+                            ResultValidation.CoerceResistance(data.ContinuityResistancePositive),
+                            ResultValidation.CoerceResistance(data.ContinuityResistanceNegative),
+                            ResultValidation.CoerceVoltage(data.InsulationVoltage1),
+                            ResultValidation.CoerceResistance(data.InsulationResistance1Positive),
+                            ResultValidation.CoerceResistance(data.InsulationResistance1Negative),
+                            ResultValidation.CoerceVoltage(data.InsulationVoltage2),
+                            ResultValidation.CoerceResistance(data.InsulationResistance2Positive),
+                            ResultValidation.CoerceResistance(data.InsulationResistance2Negative)));
+                    }
+                }
+
+                File.WriteAllLines(dialog.FileName, lines, Encoding.UTF8);
+                BusyIndicator.StatusMessage = "Wyniki zostały wyeksportowane pomyślnie.";
+            }
+            catch (Exception)
+            {
+                BusyIndicator.StatusMessage = "Wystąpił problem podczas eksportu wyników, spróbuj jeszcze raz.";
+            }
         }
     }
 }
