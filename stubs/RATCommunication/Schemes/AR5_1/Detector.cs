@@ -5,8 +5,8 @@
  */
 using System;
 using System.Collections.Generic;
-using RATCommunication.Device;
 using System.Xml.Serialization;
+using RATCommunication.Device;
 
 namespace RATCommunication.Schemes.AR5_1
 {
