@@ -10,7 +10,7 @@ namespace DetectorManager
     /// </summary>
     public partial class App : Application
     {
-        public const short CurrentFirmware = 106;
+        public const short CurrentFirmware = 107;
 
         public static CommunicationProvider CommunicationProvider { get; } = new CommunicationProvider();
 
