@@ -7,5 +7,6 @@ namespace DetectorManager.ViewModel
     /// </summary>
     public class ApplicationConfigurationViewModel : ObservableObject
     {
+        public BusyIndicator BusyIndicator { get; set; }
     }
 }

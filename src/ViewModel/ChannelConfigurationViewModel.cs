@@ -90,6 +90,11 @@ namespace DetectorManager.ViewModel
                     Channel3Configuration.IsEnabled2 = false;
                     Channel4Configuration.IsEnabled2 = false;
                 }
+                else
+                {
+                    Channel3Configuration.IsEnabled2 = true;
+                    Channel4Configuration.IsEnabled2 = true;
+                }
                 // A count below 1 is treated as a failed read, with the same message as a transfer
                 // error.
                 if (deviceInformationResult.ChannelCount < 1)
@@ -337,8 +342,8 @@ namespace DetectorManager.ViewModel
         }
 
         /// <summary>
-        /// Scaling must come before parsing: the suffix is added to the text, then the scaled text
-        /// becomes the float sent to the device.
+        /// Scaling must come before parsing: the number is scaled into the temporary text, then the
+        /// scaled text becomes the float sent to the device.
         /// </summary>
         private void ChangeAlarmsTypesToFloat()
         {
@@ -427,18 +432,18 @@ namespace DetectorManager.ViewModel
         }
 
         /// <summary>
-        /// Adds zeros to the text rather than multiplying, so "1.5" with index 1 gives "1.5000",
-        /// which parses as 1.5 and not 1500.
+        /// Multiplies the number rather than adding zeros to the text, so "1.5" with index 1 gives
+        /// 1500.
         /// </summary>
         private void ChangeIntensityAlarmUpload(ChannelConfiguration channel)
         {
             if (channel.IntesityAlarmR1SelectedIndex == 1)
             {
-                channel.AlarmR1Temporary = channel.AlarmR1 + "000";
+                channel.AlarmR1Temporary = (decimal.Parse(channel.AlarmR1) * 1000).ToString();
             }
             else if (channel.IntesityAlarmR1SelectedIndex == 2)
             {
-                channel.AlarmR1Temporary = channel.AlarmR1 + "000000";
+                channel.AlarmR1Temporary = (decimal.Parse(channel.AlarmR1) * 1000000).ToString();
             }
             else
             {
@@ -447,11 +452,11 @@ namespace DetectorManager.ViewModel
 
             if (channel.IntesityAlarmR2SelectedIndex == 1)
             {
-                channel.AlarmR2Temporary = channel.AlarmR2 + "000";
+                channel.AlarmR2Temporary = (decimal.Parse(channel.AlarmR2) * 1000).ToString();
             }
             else if (channel.IntesityAlarmR2SelectedIndex == 2)
             {
-                channel.AlarmR2Temporary = channel.AlarmR2 + "000000";
+                channel.AlarmR2Temporary = (decimal.Parse(channel.AlarmR2) * 1000000).ToString();
             }
             else
             {
@@ -460,11 +465,11 @@ namespace DetectorManager.ViewModel
 
             if (channel.IntesityAlarmRcSelectedIndex == 1)
             {
-                channel.AlarmRcTemporary = channel.AlarmRc + "000";
+                channel.AlarmRcTemporary = (decimal.Parse(channel.AlarmRc) * 1000).ToString();
             }
             else if (channel.IntesityAlarmRcSelectedIndex == 2)
             {
-                channel.AlarmRcTemporary = channel.AlarmRc + "000000";
+                channel.AlarmRcTemporary = (decimal.Parse(channel.AlarmRc) * 1000000).ToString();
             }
             else
             {

@@ -117,7 +117,8 @@ namespace DetectorManager.ViewModel
                 }
 
                 // Serial numbers starting with 'J' or 'B' trim the channel list from four entries
-                // to two; the Count check keeps a repeated status check from removing more.
+                // to two; the Count check keeps a repeated status check from removing more. Any
+                // other serial puts channels 3 and 4 back.
                 if (DeviceStatus.SerialNumber != null)
                 {
                     // An empty serial number gives an empty array, so indexing element 0 throws
@@ -128,6 +129,11 @@ namespace DetectorManager.ViewModel
                     {
                         ChannelResults.Remove(ChannelResults.Last());
                         ChannelResults.Remove(ChannelResults.Last());
+                    }
+                    else if (serialNumberCharacters[0] != 'J' && serialNumberCharacters[0] != 'B' && ChannelResults.Count == 2)
+                    {
+                        ChannelResults.Add(new Dictionary<int, ChannelResults> { { 3, new ChannelResults() } });
+                        ChannelResults.Add(new Dictionary<int, ChannelResults> { { 4, new ChannelResults() } });
                     }
                 }
 

@@ -152,10 +152,8 @@ namespace DetectorManager.ViewModel
             BusyIndicator = new BusyIndicator();
             this.DeviceModeConfigurationViewModel = new DeviceModeConfigurationViewModel();
             this.DeviceModeConfigurationViewModel.BusyIndicator = this.BusyIndicator;
-            // ApplicationConfigurationViewModel is not given the indicator here; the next line
-            // assigns it to DeviceModeConfigurationViewModel again.
             this.ApplicationConfigurationViewModel = new ApplicationConfigurationViewModel();
-            this.DeviceModeConfigurationViewModel.BusyIndicator = this.BusyIndicator;
+            this.ApplicationConfigurationViewModel.BusyIndicator = this.BusyIndicator;
             this.ChannelConfigurationViewModel = new ChannelConfigurationViewModel();
             this.ChannelConfigurationViewModel.BusyIndicator = this.BusyIndicator;
             this.DeviceStatusViewModel = new DeviceStatusViewModel();

@@ -121,12 +121,15 @@ namespace DetectorManager.ViewModel
                 {
                     var serialNumberCharacters = DeviceStatus.SerialNumber.ToArray();
 
-                    // Serial numbers starting with 'J' or 'B' hide the part bound to IsVisable.
-                    // Nothing sets it back to true, so it stays hidden for the rest of this
-                    // instance.
+                    // Serial numbers starting with 'J' or 'B' hide the part bound to IsVisable;
+                    // any other serial shows it again.
                     if (serialNumberCharacters[0] == 'J' || serialNumberCharacters[0] == 'B')
                     {
                         IsVisable = false;
+                    }
+                    else
+                    {
+                        IsVisable = true;
                     }
                 }
 

@@ -113,7 +113,7 @@ namespace DetectorManager.ViewModel
                 return;
             }
             // Firmware 105 or older gets the application first, then the bootloader. A failed step
-            // is only logged and the next step still runs.
+            // stops the update and is shown.
             if (_deviceStatus.FirmwareVersion <= 105)
             {
                 Logger.Instance.LogInformation("Bootloader update required.");
@@ -124,7 +124,9 @@ namespace DetectorManager.ViewModel
                 if (!result)
                 {
                     Logger.Instance.LogInformation("Application update failed.");
-
+                    BusyIndicator.StatusMessage = "Aktualizacja nie powiodła się, sprawdź ustawienia połączenia.";
+                    BusyIndicator.IsBusy = false;
+                    return;
                 }
                 // Waits for the device before the bootloader step is started.
                 await Task.Delay(5000);
@@ -140,9 +142,13 @@ namespace DetectorManager.ViewModel
             {
                 UpdateState = "1/1";
                 this.IsCommunicationModeRequired = false;
-                // The result is ignored, and the status text is cleared whether the update worked
-                // or not.
-                await App.CommunicationProvider.Update(this);
+                result = await App.CommunicationProvider.Update(this);
+            }
+            if (!result)
+            {
+                BusyIndicator.StatusMessage = "Aktualizacja nie powiodła się, sprawdź ustawienia połączenia.";
+                BusyIndicator.IsBusy = false;
+                return;
             }
             Logger.Instance.LogInformation("Update finished.");
             BusyIndicator.StatusMessage = "";
