@@ -108,7 +108,7 @@ namespace DetectorManager.ViewModel
                 BusyIndicator.IsBusy = true;
                 BusyIndicator.StatusMessage = "Trwa sprawdzanie stanu...";
 
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {
@@ -175,7 +175,7 @@ namespace DetectorManager.ViewModel
 
                 // Status is checked again before measuring, so the firmware check uses fresh data
                 // and not whatever an earlier check left.
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {

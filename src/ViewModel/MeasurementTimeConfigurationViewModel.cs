@@ -1,5 +1,4 @@
 using DetectorManager.Model;
-using RATCommunication.Device;
 using RATCommunication.Schemes.AR5_1;
 using System;
 using System.Collections.Generic;
@@ -173,7 +172,7 @@ namespace DetectorManager.ViewModel
                 BusyIndicator.IsBusy = true;
                 BusyIndicator.StatusMessage = "Trwa pobieranie konfiguracji ...";
 
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {
@@ -224,7 +223,7 @@ namespace DetectorManager.ViewModel
                 BusyIndicator.IsBusy = true;
                 BusyIndicator.StatusMessage = "Trwa przesyłanie konfiguracji ...";
 
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {

@@ -109,7 +109,7 @@ namespace DetectorManager.ViewModel
                     ChannelStorageData[channelData].Clear();
                 }
 
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {
@@ -232,7 +232,7 @@ namespace DetectorManager.ViewModel
                 BusyIndicator.IsBusy = true;
                 BusyIndicator.StatusMessage = "Trwa usuwanie wyników z pamięci urządzenia...";
 
-                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus as IDeviceStatus);
+                var statusRetrieved = await App.CommunicationProvider.CheckStatus(DeviceStatus);
 
                 if (!statusRetrieved)
                 {
