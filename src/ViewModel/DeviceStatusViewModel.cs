@@ -199,7 +199,7 @@ namespace DetectorManager.ViewModel
                 // Connections 0 is stored in ContinuityVoltage; 1 and 2 go to InsulationVoltage1
                 // and InsulationVoltage2. The same configuration object is reused, so only this
                 // field changes between calls.
-                voltageMeasurementConfiguration.Connections = 0;
+                voltageMeasurementConfiguration.Connections = (byte)MeasurementConnections.Continuity;
                 var continuityVoltageMeasured = await App.CommunicationProvider.MeasureVoltage(voltageMeasurementConfiguration, CurrentChannelResults.ContinuityVoltage);
 
                 if (!continuityVoltageMeasured)
@@ -208,7 +208,7 @@ namespace DetectorManager.ViewModel
                     return;
                 }
 
-                voltageMeasurementConfiguration.Connections = 1;
+                voltageMeasurementConfiguration.Connections = (byte)MeasurementConnections.Insulation1;
                 var insulationVoltageMeasured = await App.CommunicationProvider.MeasureVoltage(voltageMeasurementConfiguration, CurrentChannelResults.InsulationVoltage1);
 
                 if (!insulationVoltageMeasured)
@@ -217,7 +217,7 @@ namespace DetectorManager.ViewModel
                     return;
                 }
 
-                voltageMeasurementConfiguration.Connections = 2;
+                voltageMeasurementConfiguration.Connections = (byte)MeasurementConnections.Insulation2;
                 var insulationVoltageMeasured2 = await App.CommunicationProvider.MeasureVoltage(voltageMeasurementConfiguration, CurrentChannelResults.InsulationVoltage2);
 
                 if (!insulationVoltageMeasured2)
@@ -230,7 +230,7 @@ namespace DetectorManager.ViewModel
                 var resistanceMeasurementConfiguration = new ResistanceMeasurementConfiguration();
                 resistanceMeasurementConfiguration.Channel = (byte)SelectedChannel;
 
-                resistanceMeasurementConfiguration.Connections = 0;
+                resistanceMeasurementConfiguration.Connections = (byte)MeasurementConnections.Continuity;
                 var continuityResistanceMeasured = await App.CommunicationProvider.MeasureResistance(resistanceMeasurementConfiguration, CurrentChannelResults.ContinuityResistance);
 
                 if (!continuityResistanceMeasured)
@@ -239,7 +239,7 @@ namespace DetectorManager.ViewModel
                     return;
                 }
 
-                resistanceMeasurementConfiguration.Connections = 1;
+                resistanceMeasurementConfiguration.Connections = (byte)MeasurementConnections.Insulation1;
                 var insulationResistanceMeasured = await App.CommunicationProvider.MeasureResistance(resistanceMeasurementConfiguration, CurrentChannelResults.InsulationResistance1);
 
                 if (!insulationResistanceMeasured)
@@ -248,7 +248,7 @@ namespace DetectorManager.ViewModel
                     return;
                 }
 
-                resistanceMeasurementConfiguration.Connections = 2;
+                resistanceMeasurementConfiguration.Connections = (byte)MeasurementConnections.Insulation2;
                 var insulationResistanceMeasured2 = await App.CommunicationProvider.MeasureResistance(resistanceMeasurementConfiguration, CurrentChannelResults.InsulationResistance2);
 
                 if (!insulationResistanceMeasured2)
