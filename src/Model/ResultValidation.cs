@@ -53,20 +53,17 @@ namespace DetectorManager.Model
             {
                 // Ranges traced: 470 gives 470.00 Ω, 4700 gives 4.70 kΩ, 2.5e6 gives 2.50 MΩ, and
                 // anything above 200e6 gives >200 MΩ.
-                string s = resistance.ToString("0.00 Ω");
-                return s;
+                return resistance.ToString("0.00 Ω");
             }
             else if (resistance < 1e6 && resistance >= 1e3)
             {
                 resistance = resistance / 1e3f;
-                string s = resistance.ToString("0.00 kΩ");
-                return s;
+                return resistance.ToString("0.00 kΩ");
             }
             else if (resistance <= 200e6 && resistance >= 1e6)
             {
                 resistance = resistance / 1e6f;
-                string s = resistance.ToString("0.00 MΩ");
-                return s;
+                return resistance.ToString("0.00 MΩ");
             }
             else
             {
