@@ -51,7 +51,7 @@ namespace DetectorManager.Model
             }
             else if (resistance < 1e3 && resistance >= 0)
             {
-                // Ranges traced: 470 gives 470.00 Ω, 4700 gives 4.70 kΩ, 2.5e6 gives 2.50 MΩ, and
+                // For example, 470 gives 470.00 Ω, 4700 gives 4.70 kΩ, 2.5e6 gives 2.50 MΩ, and
                 // anything above 200e6 gives >200 MΩ.
                 return resistance.ToString("0.00 Ω");
             }

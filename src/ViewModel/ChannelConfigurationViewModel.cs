@@ -82,8 +82,8 @@ namespace DetectorManager.ViewModel
                     BusyIndicator.StatusMessage = "Pobieranie konfiguracji nie powiodło się, sprawdź ustawienia połączenia.";
                     return;
                 }
-                // The first letter of the serial number selects the device family; ToArray throws
-                // on an empty serial and the outer catch shows the general error.
+                // The first letter of the serial number selects the device family; an empty serial
+                // has no first letter, so the outer catch shows the general error.
                 var serialNumberArray = deviceInformationResult.SerialNumber.ToArray();
                 if ((serialNumberArray[0] == 'J') || ( serialNumberArray[0] == 'B') )
                 {
@@ -375,9 +375,8 @@ namespace DetectorManager.ViewModel
 
         /// <summary>
         /// Turns a raw limit into a number plus a unit index: 0 means x1, 1 means x1000, 2 means
-        /// x1000000. For example "2500000" becomes "2.5"? No: "2500000" ends in "000000" only if
-        /// the last six digits are zero, so it becomes "2500" with index 1, while "3000000" becomes
-        /// "3" with index 2.
+        /// x1000000. Only whole groups of trailing zeros are removed, so "2500000" becomes "2500"
+        /// with index 1, while "3000000" becomes "3" with index 2.
         /// </summary>
         private void ChangeIntensityAlarmDownload(ChannelConfiguration channel)
         {

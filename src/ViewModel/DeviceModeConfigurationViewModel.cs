@@ -62,9 +62,8 @@ namespace DetectorManager.ViewModel
         public DeviceStatus DeviceStatus => App.DeviceStatus;
 
         /// <summary>
-        /// Assigned by the owner after construction; the commands dereference it, so running one
-        /// before it is set throws outside the try block's reach only for the first line, which is
-        /// inside try and so ends in the catch message and then fails again in finally.
+        /// Assigned by the owner after construction; the commands dereference it, also in their
+        /// catch and finally blocks, so none may run before it is set.
         /// </summary>
         public BusyIndicator BusyIndicator { get; set; }
 

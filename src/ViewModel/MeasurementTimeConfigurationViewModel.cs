@@ -24,7 +24,7 @@ namespace DetectorManager.ViewModel
         }
 
         /// <summary>
-        /// Builds a 12-byte schedule; each set bit appears to mark a measurement slot.
+        /// Builds a 12-byte schedule; each set bit marks a measurement slot.
         /// Every15Minutes sets all 96 bits (12 x 8), and each coarser option keeps fewer of them.
         /// Other leaves the current schedule unchanged.
         /// </summary>
